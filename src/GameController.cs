@@ -23,6 +23,7 @@ public class GameController : MonoBehaviour
     public static event GameState OnGameBonus;
     public static event GameState OnGameExit;
     public static event GameState OnGameResume;
+    public static event GameState OnGameHelp;
 
     public delegate void LevelItemAction();
     public static event LevelItemAction OnLevelCoinCollect;
@@ -163,6 +164,14 @@ public class GameController : MonoBehaviour
         if (OnGameResume != null)
         {
             OnGameResume();
+        }
+    }
+
+    public static void GameHelp()
+    {
+        if (OnGameHelp != null)
+        {
+            OnGameHelp();
         }
     }
 

@@ -184,6 +184,7 @@ public class GameManager : MonoBehaviour
     private void OnGameOver()
     {
         isGameOver = true;
+        StopAllCoroutines();
         player.gameObject.SetActive(false);
         
         // The player was deactivated just above, but its transform position is still readable.
@@ -239,8 +240,7 @@ public class GameManager : MonoBehaviour
 	
 	GameObject go;
 	/// <summary>
-	/// Runs until a game-over is seen after a wait, so a continue started within one wait interval
-	/// of game-over can leave two loops spawning together.
+	/// Runs until game over, which stops it, so a continue starts the only loop.
 	/// </summary>
 	IEnumerator Spawn()
 	{

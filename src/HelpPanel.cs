@@ -17,6 +17,7 @@ public class HelpPanel : MonoBehaviour
         closeButton.onClick.AddListener(() => { Close(); });
 
         GameController.OnGameHome += OnGameHome;
+        GameController.OnGameHelp += OnGameHelp;
     }
 
     private void OnDestroy()
@@ -24,6 +25,7 @@ public class HelpPanel : MonoBehaviour
         closeButton.onClick.RemoveAllListeners();
 
         GameController.OnGameHome -= OnGameHome;
+        GameController.OnGameHelp -= OnGameHelp;
     }
 
     private void UpdateText()

@@ -224,6 +224,7 @@ public class HomePanel : MonoBehaviour {
         isTransition = false;
         LeanTween.cancel(startButton.gameObject);
         helpPanel.SetActive(true);
+        GameController.GameHelp();
     }
 
     void OnGameHome() {

@@ -193,13 +193,11 @@ public class ResultPanel : MonoBehaviour {
         Invoke("OnTransInStart", 0.7f);
     }
 
-    /// <summary>
-    /// twitterButton is not included and stays clickable during transitions.
-    /// </summary>
     void EnableButtons(bool enabled){
         retryButton.enabled = enabled;
         shareButton.enabled = enabled;
         fbButton.enabled = enabled;
+        twitterButton.enabled = enabled;
         moreButton.enabled = enabled;
         closeButton.enabled = enabled;
     }

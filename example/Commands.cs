@@ -1,0 +1,107 @@
+// The host's side of a phone: typed commands become clicks, touches, the back key and time
+// passing; after each the screen is printed.
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.UI;
+
+public static class Commands
+{
+    /// <summary>When set, frames are paced at 60 a second of real time.</summary>
+    public static bool RealTime;
+
+    /// <summary>Runs one command line; false when it is not understood.</summary>
+    public static bool Run(string line)
+    {
+        string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        if (words.Length == 2 && words[0] == "click")
+        {
+            Click(words[1]);
+        }
+        else if (words.Length == 3 && words[0] == "hold" && (words[1] == "left" || words[1] == "right") && float.TryParse(words[2], out float holdSeconds))
+        {
+            Host.TouchDown(new Vector2(Screen.width * (words[1] == "left" ? 0.25f : 0.75f), Screen.height / 2));
+            Wait(holdSeconds);
+            Host.TouchUp();
+            Wait(Host.FrameTime);
+        }
+        else if (words.Length == 2 && words[0] == "wait" && float.TryParse(words[1], out float seconds))
+        {
+            Wait(seconds);
+        }
+        else if (words.Length == 1 && words[0] == "back")
+        {
+            Host.PressKey(KeyCode.Escape);
+            Wait(Host.FrameTime);
+        }
+        else
+        {
+            return false;
+        }
+        return true;
+    }
+
+    /// <summary>Clicks the shown and enabled button or toggle of that name.</summary>
+    public static bool Click(string name)
+    {
+        foreach (Selectable s in UnityEngine.Object.FindObjectsOfType<Selectable>())
+        {
+            if (s.name == name && s.enabled)
+            {
+                if (s is Toggle toggle)
+                {
+                    toggle.isOn = !toggle.isOn;
+                }
+                else
+                {
+                    ((Button)s).onClick.Invoke();
+                }
+                Wait(Host.FrameTime);
+                return true;
+            }
+        }
+        Console.WriteLine("(no shown button " + name + ")");
+        return false;
+    }
+
+    public static void Wait(float seconds)
+    {
+        Stopwatch clock = Stopwatch.StartNew();
+        int frames = (int)Math.Round(seconds / Host.FrameTime);
+        for (int i = 1; i <= frames && !Host.QuitRequested; i++)
+        {
+            Host.Step();
+            int ahead = (int)(i * Host.FrameTime * 1000 - clock.ElapsedMilliseconds);
+            if (RealTime && ahead > 0)
+            {
+                Thread.Sleep(ahead);
+            }
+        }
+    }
+
+    /// <summary>Each shown text, the shown buttons and toggles, the tunnel and the colours.</summary>
+    public static string Display()
+    {
+        List<string> lines = new List<string>();
+        foreach (Text text in UnityEngine.Object.FindObjectsOfType<Text>())
+        {
+            if (text.text != "")
+            {
+                lines.Add(text.name + ": " + text.text);
+            }
+        }
+        List<string> buttons = new List<string>();
+        foreach (Selectable s in UnityEngine.Object.FindObjectsOfType<Selectable>())
+        {
+            buttons.Add(s.name + (s is Toggle toggle ? (toggle.isOn ? "[on]" : "[off]") : "") + (s.enabled ? "" : "(disabled)"));
+        }
+        lines.Add("Buttons: " + string.Join(", ", buttons));
+        GameManager manager = UnityEngine.Object.FindObjectOfType<GameManager>();
+        Vector3 right = manager.wallParent.rotation * Vector3.right;
+        Renderer ball = manager.player.GetComponent<Renderer>();
+        lines.Add("Tunnel: " + Math.Round(Math.Atan2(right.y, right.x) * 180 / Math.PI) + " deg, wall " + manager.wallMaterial.GetColor("_Color") + ", ball " + ball.sharedMaterial.GetColor("_Color"));
+        return string.Join(Environment.NewLine, lines);
+    }
+}
