@@ -24,7 +24,7 @@ public static class GameScene
         GameObject tunnel = new GameObject("Tunnel");
         GameObject spawnPoint = new GameObject("SpawnPoint");
         spawnPoint.transform.parent = tunnel.transform;
-        spawnPoint.transform.localPosition = new Vector3(0, 0, 100);
+        spawnPoint.transform.localPosition = new Vector3(0, 0, 80);
 
         GameObject ball = new GameObject("Ball", typeof(Renderer), typeof(Rigidbody), typeof(SphereCollider), typeof(PlayerCollision));
         ball.transform.position = new Vector3(0, -TunnelRadius, 0);

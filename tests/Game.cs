@@ -1,0 +1,152 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.Advertisements;
+using UnityEngine.UI;
+
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Starts the example's scene as a phone would start the game, and plays it as a person would.
+/// </summary>
+public static class Game
+{
+    public static StringWriter Output;
+
+    /// <summary>A new player: empty saved data. Set values to prepare it before Launch.</summary>
+    public static void NewProfile()
+    {
+        PlayerPrefs.FilePath = Path.Combine(Path.GetTempPath(), "tunnel-test-" + Guid.NewGuid() + ".txt");
+    }
+
+    /// <summary>Starts the game anew on the current profile, as a new process would.</summary>
+    public static void Launch(int seed = 1)
+    {
+        Host.Unload();
+        foreach (Type type in typeof(GameData).Assembly.GetTypes().Concat(typeof(Host).Assembly.GetTypes())
+            .Concat(new[] { typeof(SA_Singleton<UM_GameServiceManager>), typeof(SA_Singleton<UM_NotificationController>) }))
+        {
+            foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+            {
+                if (!type.ContainsGenericParameters && !field.IsLiteral && !field.IsInitOnly
+                    && (typeof(Delegate).IsAssignableFrom(field.FieldType) || field.Name.ToLower().Contains("instance")))
+                {
+                    field.SetValue(null, null);
+                }
+            }
+        }
+        PlayerPrefs.FilePath = PlayerPrefs.FilePath;
+        Advertisement.Ready = true;
+        Advertisement.Result = ShowResult.Finished;
+        Billing.PayForTest(false);
+        UnityEngine.Random.InitState(seed);
+        Output = new StringWriter();
+        Console.SetOut(Output);
+        Host.Load(GameScene.Build);
+        Host.Run(1.2f);
+    }
+
+    public static void Click(string name)
+    {
+        if (!Commands.Click(name))
+        {
+            throw new InvalidOperationException("no shown button " + name);
+        }
+    }
+
+    public static T Get<T>(string name)
+    {
+        GameObject go = GameObject.Find(name);
+        return go == null ? default(T) : go.GetComponent<T>();
+    }
+
+    public static string Text(string name)
+    {
+        Text text = Get<Text>(name);
+        return text == null ? null : text.text;
+    }
+
+    public static bool Shown(string name)
+    {
+        return GameObject.Find(name) != null;
+    }
+
+    public static T Find<T>() where T : Component
+    {
+        return UnityEngine.Object.FindObjectOfType<T>();
+    }
+
+    /// <summary>First start of a new player: past the help screen into a run.</summary>
+    public static void StartRun()
+    {
+        Click("Start");
+        Host.Run(1f);
+        if (Shown("HelpPlay"))
+        {
+            Click("HelpPlay");
+        }
+    }
+
+    public static GameObject Ball { get { return Find<GameManager>().player.gameObject; } }
+
+    /// <summary>Plays on: dodges each obstacle, steering onto gems when asked to.</summary>
+    public static void Survive(float seconds, bool takeGems = false)
+    {
+        Steer(seconds, true, takeGems);
+    }
+
+    /// <summary>Steers into the next obstacle; true when the run ended within the time.</summary>
+    public static bool Crash(float seconds = 10f)
+    {
+        return Steer(seconds, false, false);
+    }
+
+    private static bool Steer(float seconds, bool dodge, bool takeGems)
+    {
+        for (int frame = 0; frame < seconds * 60; frame++)
+        {
+            if (!Ball.activeSelf)
+            {
+                Host.TouchUp();
+                return true;
+            }
+            SphereCollider next = UnityEngine.Object.FindObjectsOfType<SphereCollider>()
+                .Where(c => c.tag != "Untagged" && c.transform.position.z > -0.5f && c.transform.position.z < 40 && (c.tag == "LevelObstacle" || takeGems))
+                .OrderBy(c => c.transform.position.z).FirstOrDefault();
+            float turn = 0;
+            if (next != null)
+            {
+                float[] blocks = UnityEngine.Object.FindObjectsOfType<SphereCollider>()
+                    .Where(c => c.tag == next.tag && Math.Abs(c.transform.position.z - next.transform.position.z) < 1)
+                    .Select(c => Angle(c.transform.position)).ToArray();
+                bool aim = next.tag == "LevelGem" || !dodge;
+                turn = Enumerable.Range(-36, 73).Select(i => i * 5f).OrderBy(Math.Abs)
+                    .First(d => blocks.Any(b => Near(b + d, -90) < 10) == aim && (aim || blocks.All(b => Near(b + d, -90) > 35)));
+            }
+            if (Math.Abs(turn) < 4)
+            {
+                Host.TouchUp();
+            }
+            else
+            {
+                Host.TouchDown(new Vector2(turn > 0 ? 100 : Screen.width - 100, 500));
+            }
+            Host.Step();
+        }
+        Host.TouchUp();
+        return !Ball.activeSelf;
+    }
+
+    private static float Angle(Vector3 p)
+    {
+        return (float)(Math.Atan2(p.y, p.x) * 180 / Math.PI);
+    }
+
+    private static float Near(float a, float b)
+    {
+        float d = Math.Abs(((a - b) % 360 + 360) % 360);
+        return Math.Min(d, 360 - d);
+    }
+}
