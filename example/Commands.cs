@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Linq;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.UI;
@@ -101,7 +102,47 @@ public static class Commands
         GameManager manager = UnityEngine.Object.FindObjectOfType<GameManager>();
         Vector3 right = manager.wallParent.rotation * Vector3.right;
         Renderer ball = manager.player.GetComponent<Renderer>();
-        lines.Add("Tunnel: " + Math.Round(Math.Atan2(right.y, right.x) * 180 / Math.PI) + " deg, wall " + manager.wallMaterial.GetColor("_Color") + ", ball " + ball.sharedMaterial.GetColor("_Color"));
+        lines.Add("Tunnel: " + Math.Round(Angle(right)) + " deg, wall " + manager.wallMaterial.GetColor("_Color") + ", ball " + ball.sharedMaterial.GetColor("_Color"));
+        List<string> ahead = new List<string>();
+        if (Ahead("LevelObstacle", false, out float distance, out float turn))
+        {
+            ahead.Add("obstacle " + Math.Round(distance) + ", gap at turn " + turn.ToString("+0;-0;0") + " deg");
+        }
+        if (Ahead("LevelGem", true, out distance, out turn))
+        {
+            ahead.Add("gem " + Math.Round(distance) + ", at turn " + turn.ToString("+0;-0;0") + " deg");
+        }
+        if (ahead.Count > 0)
+        {
+            lines.Add("Ahead (hold left turns +): " + string.Join("; ", ahead));
+        }
         return string.Join(Environment.NewLine, lines);
+    }
+
+    /// <summary>
+    /// The nearest parts with that tag flying at the ball: how far ahead, and the smallest turn of
+    /// the tunnel in degrees (holding left turns it up) that puts the ball clear of them, or onto
+    /// one of them.
+    /// </summary>
+    public static bool Ahead(string tag, bool onto, out float distance, out float turn)
+    {
+        SphereCollider[] parts = UnityEngine.Object.FindObjectsOfType<SphereCollider>().Where(c => c.tag == tag && c.transform.position.z > -0.5f).ToArray();
+        float nearest = distance = parts.Length == 0 ? 0 : parts.Min(c => c.transform.position.z);
+        float[] angles = parts.Where(c => c.transform.position.z < nearest + 1).Select(c => Angle(c.transform.position)).ToArray();
+        float ball = Angle(UnityEngine.Object.FindObjectOfType<GameManager>().player.position);
+        turn = Enumerable.Range(-36, 73).Select(i => i * 5f).OrderBy(Math.Abs)
+            .FirstOrDefault(d => onto ? angles.Any(a => Apart(a + d, ball) < 10) : angles.All(a => Apart(a + d, ball) > 35));
+        return parts.Length > 0;
+    }
+
+    private static float Angle(Vector3 v)
+    {
+        return (float)(Math.Atan2(v.y, v.x) * 180 / Math.PI);
+    }
+
+    private static float Apart(float a, float b)
+    {
+        float d = ((a - b) % 360 + 360) % 360;
+        return Math.Min(d, 360 - d);
     }
 }

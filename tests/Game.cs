@@ -112,19 +112,9 @@ public static class Game
                 Host.TouchUp();
                 return true;
             }
-            SphereCollider next = UnityEngine.Object.FindObjectsOfType<SphereCollider>()
-                .Where(c => c.tag != "Untagged" && c.transform.position.z > -0.5f && c.transform.position.z < 40 && (c.tag == "LevelObstacle" || takeGems))
-                .OrderBy(c => c.transform.position.z).FirstOrDefault();
-            float turn = 0;
-            if (next != null)
-            {
-                float[] blocks = UnityEngine.Object.FindObjectsOfType<SphereCollider>()
-                    .Where(c => c.tag == next.tag && Math.Abs(c.transform.position.z - next.transform.position.z) < 1)
-                    .Select(c => Angle(c.transform.position)).ToArray();
-                bool aim = next.tag == "LevelGem" || !dodge;
-                turn = Enumerable.Range(-36, 73).Select(i => i * 5f).OrderBy(Math.Abs)
-                    .First(d => blocks.Any(b => Near(b + d, -90) < 10) == aim && (aim || blocks.All(b => Near(b + d, -90) > 35)));
-            }
+            bool gem = Commands.Ahead("LevelGem", true, out float gemDistance, out float gemTurn) && takeGems;
+            bool block = Commands.Ahead("LevelObstacle", !dodge, out float blockDistance, out float blockTurn);
+            float turn = gem && (!block || gemDistance < blockDistance) ? gemTurn : block ? blockTurn : 0;
             if (Math.Abs(turn) < 4)
             {
                 Host.TouchUp();
@@ -137,16 +127,5 @@ public static class Game
         }
         Host.TouchUp();
         return !Ball.activeSelf;
-    }
-
-    private static float Angle(Vector3 p)
-    {
-        return (float)(Math.Atan2(p.y, p.x) * 180 / Math.PI);
-    }
-
-    private static float Near(float a, float b)
-    {
-        float d = Math.Abs(((a - b) % 360 + 360) % 360);
-        return Math.Min(d, 360 - d);
     }
 }
