@@ -23,7 +23,10 @@ public static class Program
                 Console.WriteLine("commands: click NAME | hold left|right SECONDS | wait SECONDS | back");
                 continue;
             }
-            Console.WriteLine(Commands.Display());
+            if (!Host.QuitRequested)
+            {
+                Console.WriteLine(Commands.Display());
+            }
         }
         Host.Unload();
     }

@@ -173,7 +173,7 @@ namespace UnityEngine
             }
         }
 
-        internal static void StopCoroutines(GameObject go)
+        internal static void StopInactiveCoroutines()
         {
             coroutines.RemoveAll(c => !c.owner.gameObject.activeInHierarchy);
         }

@@ -153,7 +153,7 @@ namespace UnityEngine
             active = value;
             if (before && !activeInHierarchy)
             {
-                Host.StopCoroutines(this);
+                Host.StopInactiveCoroutines();
             }
             else if (!before && activeInHierarchy)
             {
