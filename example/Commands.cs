@@ -49,7 +49,7 @@ public static class Commands
     {
         foreach (Selectable s in UnityEngine.Object.FindObjectsOfType<Selectable>())
         {
-            if (s.name == name && s.enabled)
+            if (s.name == name && s.enabled && InView(s))
             {
                 if (s is Toggle toggle)
                 {
@@ -88,13 +88,13 @@ public static class Commands
         List<string> lines = new List<string>();
         foreach (Text text in UnityEngine.Object.FindObjectsOfType<Text>())
         {
-            if (text.text != "")
+            if (text.text != "" && InView(text))
             {
                 lines.Add(text.name + ": " + text.text);
             }
         }
         List<string> buttons = new List<string>();
-        foreach (Selectable s in UnityEngine.Object.FindObjectsOfType<Selectable>())
+        foreach (Selectable s in UnityEngine.Object.FindObjectsOfType<Selectable>().Where(InView))
         {
             buttons.Add(s.name + (s is Toggle toggle ? (toggle.isOn ? "[on]" : "[off]") : "") + (s.enabled ? "" : "(disabled)"));
         }
@@ -133,6 +133,17 @@ public static class Commands
         turn = Enumerable.Range(-36, 73).Select(i => i * 5f).OrderBy(Math.Abs)
             .FirstOrDefault(d => onto ? angles.Any(a => Apart(a + d, ball) < 10) : angles.All(a => Apart(a + d, ball) > 35));
         return parts.Length > 0;
+    }
+
+    /// <summary>False when the game has moved it, or a panel it lies on, off the screen.</summary>
+    private static bool InView(Component c)
+    {
+        Vector2 at = new Vector2(0, 0);
+        for (Transform t = c.transform; t != null; t = t.parent)
+        {
+            at += t is RectTransform rect ? rect.anchoredPosition : new Vector2(0, 0);
+        }
+        return Math.Abs(at.x) < Screen.width / 2 && Math.Abs(at.y) < Screen.height / 2;
     }
 
     private static float Angle(Vector3 v)

@@ -170,6 +170,8 @@ public class JobTests
         Prepare();
         Game.Launch();
         LoseWithScoreOver30();
+        Assert.Contains("Buttons: Video, ContinueClose" + Environment.NewLine, Commands.Display());
+        Assert.False(Commands.Click("UseCoins"));
         Game.Click("Video");
         Assert.True(Game.Ball.activeSelf);
 

@@ -72,7 +72,7 @@ namespace UnityEngine
         public static int vSyncCount { get; set; }
     }
 
-    /// <summary>Kept in a file, one "key, kind, value" line each, so it lasts between starts.</summary>
+    /// <summary>Kept in a file, one "key, tab, value" line each, so it lasts between starts.</summary>
     public static class PlayerPrefs
     {
         private static string filePath = "playerprefs.txt";
