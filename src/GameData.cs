@@ -64,7 +64,9 @@ public class GameData {
 		playerColorUpgradeRequirement[4] = 2000;
 		playerColorUpgradeRequirement[5] = 2000;
 		PlayerPrefs.SetInt("player_color0",1);
-		PlayerPrefs.SetInt("player_select",0);
+		if(!PlayerPrefs.HasKey("player_select")){
+			PlayerPrefs.SetInt("player_select",0);
+		}
 		
 		if(PlayerPrefs.HasKey("best_score")){
 			bestScore = PlayerPrefs.GetInt("best_score");

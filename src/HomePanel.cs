@@ -102,6 +102,7 @@ public class HomePanel : MonoBehaviour {
         GameController.OnGameBonus -= OnGameBonus;
         GameController.OnGameExit -= OnGameExit;
         GameController.OnGameResume -= OnGameResume;
+        UM_GameServiceManager.OnPlayerConnected -= OnPlayerConnected;
     }
 
     void Start(){
@@ -339,6 +340,7 @@ public class HomePanel : MonoBehaviour {
             SA_Singleton<UM_GameServiceManager>.Instance.SubmitScore("lb_cube", GameData.Instance.GetBestScore());
             SA_Singleton<UM_GameServiceManager>.Instance.ShowLeaderBoardUI("lb_cube");
         }else{
+            UM_GameServiceManager.OnPlayerConnected   -= OnPlayerConnected;
             UM_GameServiceManager.OnPlayerConnected   += OnPlayerConnected;
             SA_Singleton<UM_GameServiceManager>.Instance.Connect();
         }

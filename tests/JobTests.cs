@@ -388,9 +388,12 @@ public class JobTests
         Assert.Equal("Select", Game.Text("Color0Price"));
         Game.Click("ShopClose");
         Host.Run(1f);
+        string chosen = ((Color)new Color32(0, 120, 0, 255)).ToString();
         Game.StartRun();
-        Color ball = Game.Ball.GetComponent<Renderer>().material.GetColor("_Color");
-        Assert.Equal(((Color)new Color32(0, 120, 0, 255)).ToString(), ball.ToString());
+        Assert.Equal(chosen, Game.Ball.GetComponent<Renderer>().material.GetColor("_Color").ToString());
+        Game.Launch();
+        Game.StartRun();
+        Assert.Equal(chosen, Game.Ball.GetComponent<Renderer>().material.GetColor("_Color").ToString());
     }
 
     [Fact]
@@ -417,5 +420,8 @@ public class JobTests
         Game.Output.GetStringBuilder().Clear();
         LoseAndShowResults();
         Assert.DoesNotContain("[ad] banner shown", Log);
+        Host.Load(GameScene.Build);
+        Host.Run(1f);
+        Assert.DoesNotContain("[ad] banner hidden", Log);
     }
 }
