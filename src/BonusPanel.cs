@@ -126,9 +126,9 @@ public class BonusPanel : MonoBehaviour
         }
         else
         {
-            // Type 1 needs a score to earn and keeps counting down. Type 2 is free and is paid out
+            // A score bonus needs a score to earn and keeps counting down. A free one is paid out
             // at once through BonusCoin.
-            if (bonusData.type == 1)
+            if (bonusData.type == GameData.BONUS_SCORE)
             {
                 coinText.text = "+ " + bonusData.coin;
                 conditionText.text = Localization.Instance.GetText("conditions");
@@ -146,7 +146,7 @@ public class BonusPanel : MonoBehaviour
                     sound.Play();
                 }
             }
-            else if (bonusData.type == 2)
+            else if (bonusData.type == GameData.BONUS_FREE)
             {
                 coinText.text = "+ " + bonusData.coin;
                 conditionText.text = string.Empty;

@@ -207,11 +207,11 @@ public class GameData {
 		
 
 		
-		int type = 0;
+		int type = BONUS_NONE;
 		int coin = 0;
 		int requiredScore = 0;
 		if(rand == 0){
-			type = 1;
+			type = BONUS_SCORE;
 			coin = UnityEngine.Random.Range(60,80);
 			requiredScore = PlayerPrefs.GetInt("bonus_required_score");
 			requiredScore = requiredScore+10;
@@ -219,7 +219,7 @@ public class GameData {
 			PlayerPrefs.SetInt("bonus_coin",coin);
 			PlayerPrefs.SetInt("bonus_required_score",requiredScore);
 		}else{
-			type = 2;
+			type = BONUS_FREE;
 			coin = UnityEngine.Random.Range(20,28);
 			PlayerPrefs.SetInt("bonus_type",type);
 			PlayerPrefs.SetInt("bonus_coin",coin);
@@ -237,7 +237,7 @@ public class GameData {
 			bonusData.requiredScore = PlayerPrefs.GetInt("bonus_required_score");
 			bonusData.endTime = PlayerPrefs.GetString("bonus_end_time");
 		}else{
-			bonusData.type = 0;
+			bonusData.type = BONUS_NONE;
 			bonusData.coin = 0;
 			bonusData.requiredScore = 0;
 			bonusData.endTime = string.Empty;
@@ -251,7 +251,7 @@ public class GameData {
 			DateTime toDay = DateTime.Now;
 			DateTime endTime = toDay.AddSeconds(12);
 			PlayerPrefs.SetString("bonus_end_time",endTime.ToString());
-			PlayerPrefs.SetInt("bonus_type",0);
+			PlayerPrefs.SetInt("bonus_type",BONUS_NONE);
 			PlayerPrefs.SetInt("bonus_coin",0);
 			bonusClaimed = true;
 			PlayerPrefs.SetInt("bonus_claimed",1);

@@ -66,9 +66,8 @@ public class GameManager : MonoBehaviour
 	
 	private void Awake() 
     {
-        // Matches the gravity field; set globally so every rigidbody in the scene falls at this
-        // rate.
-        Physics.gravity = new Vector3(0, -30, 0);
+        // Set globally so every rigidbody in the scene falls at this rate.
+        Physics.gravity = gravity;
 
         sound = GetComponent<AudioSource>();
 
@@ -84,19 +83,17 @@ public class GameManager : MonoBehaviour
 
     void Start () 
 	{
-        // Each pool key here must match the Type constant used by the despawning class, or objects
-        // cannot return to their pool.
         ObjectPool playerExplosionPool = new ObjectPool(playerExplosion, 1, (GameObject go) => {});
-        ObjectPoolManager.Instance.CreatePool("player_explosion", playerExplosionPool);
+        ObjectPoolManager.Instance.CreatePool(PlayerExplosion.Type, playerExplosionPool);
 
 		ObjectPool gemEffectPool = new ObjectPool(gemEffect, 1, (GameObject go) => {});
-        ObjectPoolManager.Instance.CreatePool("gem_effect", gemEffectPool);
+        ObjectPoolManager.Instance.CreatePool(GemEffect.Type, gemEffectPool);
 
         ObjectPool levelObstaclePool = new ObjectPool(levelObstacle, 2, (GameObject go) => {});
-        ObjectPoolManager.Instance.CreatePool("level_obstacle", levelObstaclePool);
+        ObjectPoolManager.Instance.CreatePool(LevelObstacle.Type, levelObstaclePool);
 
         ObjectPool levelGemPool = new ObjectPool(levelGem, 2, (GameObject go) => {});
-        ObjectPoolManager.Instance.CreatePool("level_gem", levelGemPool);
+        ObjectPoolManager.Instance.CreatePool(LevelGem.Type, levelGemPool);
 	}
 
     private void OnDestroy()
@@ -190,7 +187,7 @@ public class GameManager : MonoBehaviour
         // The player was deactivated just above, but its transform position is still readable.
         Vector3 position = player.transform.position;
 		position.y += 2f;
-        ObjectPoolManager.Instance.Spawn("player_explosion", position);
+        ObjectPoolManager.Instance.Spawn(PlayerExplosion.Type, position);
 
         if (sound != null && GameData.Instance.GetSoundOn())
         {
@@ -202,7 +199,7 @@ public class GameManager : MonoBehaviour
     {
         Vector3 position = player.transform.position;
 		position.y += 2f;
-        ObjectPoolManager.Instance.Spawn("gem_effect", position);
+        ObjectPoolManager.Instance.Spawn(GemEffect.Type, position);
 
         if (sound != null && GameData.Instance.GetSoundOn())
         {
@@ -246,7 +243,7 @@ public class GameManager : MonoBehaviour
 	{
 		while (true)
 		{
-			go = ObjectPoolManager.Instance.Spawn("level_obstacle", spawnPoint.position);
+			go = ObjectPoolManager.Instance.Spawn(LevelObstacle.Type, spawnPoint.position);
 			go.transform.parent = spawnPoint;
 			go.transform.localRotation = Quaternion.identity;
 			// Passes elapsed run time so the obstacle can pick harder layouts later in the run.
@@ -255,7 +252,7 @@ public class GameManager : MonoBehaviour
             // Half of the obstacles get a gem spawned at the same point.
             if (Random.Range(0, 2) == 0)
             {
-                go = ObjectPoolManager.Instance.Spawn("level_gem", spawnPoint.position);
+                go = ObjectPoolManager.Instance.Spawn(LevelGem.Type, spawnPoint.position);
                 go.transform.parent = spawnPoint;
                 go.transform.localRotation = Quaternion.identity;
                 go.SendMessage("Init");

@@ -337,8 +337,8 @@ public class HomePanel : MonoBehaviour {
         // When not connected, the score is submitted and the board shown from OnPlayerConnected,
         // which unsubscribes itself so a later connection does not reopen the board.
         if(SA_Singleton<UM_GameServiceManager>.Instance.ConnectionSate == UM_ConnectionState.CONNECTED){
-            SA_Singleton<UM_GameServiceManager>.Instance.SubmitScore("lb_cube", GameData.Instance.GetBestScore());
-            SA_Singleton<UM_GameServiceManager>.Instance.ShowLeaderBoardUI("lb_cube");
+            SA_Singleton<UM_GameServiceManager>.Instance.SubmitScore(GameData.LEADBOARD_ID, GameData.Instance.GetBestScore());
+            SA_Singleton<UM_GameServiceManager>.Instance.ShowLeaderBoardUI(GameData.LEADBOARD_ID);
         }else{
             UM_GameServiceManager.OnPlayerConnected   -= OnPlayerConnected;
             UM_GameServiceManager.OnPlayerConnected   += OnPlayerConnected;
@@ -349,8 +349,8 @@ public class HomePanel : MonoBehaviour {
     void OnPlayerConnected() {
         UM_GameServiceManager.OnPlayerConnected  -= OnPlayerConnected;
         Debug.Log("Player Connected");
-        SA_Singleton<UM_GameServiceManager>.Instance.SubmitScore("lb_cube", GameData.Instance.GetBestScore());
-        SA_Singleton<UM_GameServiceManager>.Instance.ShowLeaderBoardUI("lb_cube");
+        SA_Singleton<UM_GameServiceManager>.Instance.SubmitScore(GameData.LEADBOARD_ID, GameData.Instance.GetBestScore());
+        SA_Singleton<UM_GameServiceManager>.Instance.ShowLeaderBoardUI(GameData.LEADBOARD_ID);
     }
 
     void OnPlayerDisconnected() {

@@ -52,13 +52,13 @@ public class LevelObstacle : MonoBehaviour
         }
         else if (currTime < 150f)
         {
-            // The upper bound 21 equals total, so the last child index is 20; the prefab needs at
-            // least 21 children.
-            rand = Random.Range(8, 21);
+            // The upper bound is total, so the last child index is 20; the prefab needs at least
+            // 21 children.
+            rand = Random.Range(8, total);
         }
         else
         {
-            rand = Random.Range(12, 21);
+            rand = Random.Range(12, total);
         }
 
         // Re-enables grandchildren that the player collision may have deactivated during an

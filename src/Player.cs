@@ -20,7 +20,7 @@ public class Player : MonoBehaviour
 	{
 		if (other.gameObject.tag == "LevelObstacle")
 		{
-			ObjectPoolManager.Instance.Spawn("player_explosion", transform.position);
+			ObjectPoolManager.Instance.Spawn(PlayerExplosion.Type, transform.position);
 			GameController.GameOver();
 
             if (sound != null && GameData.Instance.GetSoundOn())

@@ -99,11 +99,11 @@ public class ResultPanel : MonoBehaviour {
 
     void CheckBonusScore()
     {
-        // Only type 1 bonuses are granted here, when unclaimed and the current score reaches
+        // Only score bonuses are granted here, when unclaimed and the current score reaches
         // requiredScore, e.g. 150 against 100 pays data.coin.
         if(GameData.Instance.CheckBonus() && !GameData.Instance.isBonusClaimed()){
             BonusData data = GameData.Instance.GetBonusData();
-            if(data.type == 1 && GameData.Instance.GetCurScore() >= data.requiredScore){
+            if(data.type == GameData.BONUS_SCORE && GameData.Instance.GetCurScore() >= data.requiredScore){
                 GameController.BonusCoin(data.coin);
             }
         }
