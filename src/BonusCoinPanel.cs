@@ -13,8 +13,8 @@ public class BonusCoinPanel : MonoBehaviour {
 	private void Awake(){
 		sound = GetComponent<AudioSource>();
 		
-		RectTransform prayerPanelRec = mainPanel.GetComponent<RectTransform>();
-		prayerPanelRec.anchoredPosition = new Vector2(0,120);//center
+		RectTransform mainRect = mainPanel.GetComponent<RectTransform>();
+		mainRect.anchoredPosition = new Vector2(0,120);//center
 		Hide();
 		
 		GameController.OnBonusCoin += OnBonusCoin;
@@ -29,10 +29,10 @@ public class BonusCoinPanel : MonoBehaviour {
 		Show();
 		coinText.text = "+ " + coin;
 		
-		RectTransform prayerPanelRec = mainPanel.GetComponent<RectTransform>();
-		prayerPanelRec.anchoredPosition = new Vector2(0,120);//center
-		LeanTween.move(prayerPanelRec,new Vector2(0,10),0.4f).setEase(LeanTweenType.easeInOutCubic);//anchor bottom
-		LeanTween.move(prayerPanelRec,new Vector2(0,120),0.4f).setEase(LeanTweenType.easeInOutCubic).setDelay(1.2f).setOnComplete(Hide);//up
+		RectTransform mainRect = mainPanel.GetComponent<RectTransform>();
+		mainRect.anchoredPosition = new Vector2(0,120);//center
+		LeanTween.move(mainRect,new Vector2(0,10),0.4f).setEase(LeanTweenType.easeInOutCubic);//anchor bottom
+		LeanTween.move(mainRect,new Vector2(0,120),0.4f).setEase(LeanTweenType.easeInOutCubic).setDelay(1.2f).setOnComplete(Hide);//up
 		if(sound != null && GameData.Instance.GetSoundOn()){
 			sound.Play();
 		}

@@ -55,7 +55,7 @@ public class GameManager : MonoBehaviour
 
     private bool doRotate = false;
 
-    private float currTime2 = 0f;
+    private float colorTime = 0f;
     private bool changedColor0 = false;
     private bool changedColor1 = false;
     private bool changedColor2 = false;
@@ -123,7 +123,7 @@ public class GameManager : MonoBehaviour
 
         wallMaterialPos = new Vector2();
 
-        currTime2 = 0f;
+        colorTime = 0f;
         changedColor0 = false;
         changedColor1 = false;
         changedColor2 = false;
@@ -140,7 +140,7 @@ public class GameManager : MonoBehaviour
         player.GetComponent<Renderer>().material.SetColor("_Color", GameData.Instance.GetPlayerColor());
     }
 
-    private void Init2()
+    private void InitPlayer()
     {
         player.gameObject.SetActive(true);
         player.GetComponentInChildren<Rigidbody>().velocity = Vector3.zero;
@@ -308,48 +308,48 @@ public class GameManager : MonoBehaviour
 
         // Colour timer, separate from difficulty time so it can wrap around without resetting
         // speed.
-        currTime2 += Time.deltaTime;
+        colorTime += Time.deltaTime;
 
         // The else-if chain starts at most one tween per frame, stepping through the colours each
         // 10 s; at 80 s all flags reset and the cycle repeats.
-        if (currTime2 > 10 && !changedColor1)
+        if (colorTime > 10 && !changedColor1)
         {
             changedColor1 = true;
             LeanTween.value(gameObject, updateColor, bgColor0, bgColor1, 0.6f).setEase(LeanTweenType.easeOutQuad);
         }
-        else if (currTime2 > 20 && !changedColor2)
+        else if (colorTime > 20 && !changedColor2)
         {
             changedColor2 = true;
             LeanTween.value(gameObject, updateColor, bgColor1, bgColor2, 0.6f).setEase(LeanTweenType.easeOutQuad);
         }
-        else if (currTime2 > 30 && !changedColor3)
+        else if (colorTime > 30 && !changedColor3)
         {
             changedColor3 = true;
             LeanTween.value(gameObject, updateColor, bgColor2, bgColor3, 0.6f).setEase(LeanTweenType.easeOutQuad);
         }
-        else if (currTime2 > 40 && !changedColor4)
+        else if (colorTime > 40 && !changedColor4)
         {
             changedColor4 = true;
             LeanTween.value(gameObject, updateColor, bgColor3, bgColor4, 0.6f).setEase(LeanTweenType.easeOutQuad);
         }
-        else if (currTime2 > 50 && !changedColor5)
+        else if (colorTime > 50 && !changedColor5)
         {
             changedColor5 = true;
             LeanTween.value(gameObject, updateColor, bgColor4, bgColor5, 0.6f).setEase(LeanTweenType.easeOutQuad);
         }
-        else if (currTime2 > 60 && !changedColor6)
+        else if (colorTime > 60 && !changedColor6)
         {
             changedColor6 = true;
             LeanTween.value(gameObject, updateColor, bgColor5, bgColor6, 0.6f).setEase(LeanTweenType.easeOutQuad);
         }
-        else if (currTime2 > 70 && !changedColor0)
+        else if (colorTime > 70 && !changedColor0)
         {
             changedColor0 = true;
             LeanTween.value(gameObject, updateColor, bgColor6, bgColor0, 0.6f).setEase(LeanTweenType.easeOutQuad);
         }
-        else if (currTime2 > 80)
+        else if (colorTime > 80)
         {
-            currTime2 = 0;
+            colorTime = 0;
             changedColor0 = false;
             changedColor1 = false;
             changedColor2 = false;

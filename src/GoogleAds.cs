@@ -21,8 +21,8 @@ public class GoogleAds : MonoBehaviour {
         banner = GoogleMobileAd.CreateAdBanner(TextAnchor.LowerCenter,GADBannerSize.SMART_BANNER);
 		banner.ShowOnLoad = false;
 		
-		GoogleMobileAd.OnInterstitialLoaded += OnInterstisialsLoaded;
-		GoogleMobileAd.OnInterstitialOpened += OnInterstisialsOpen;
+		GoogleMobileAd.OnInterstitialLoaded += OnInterstitialLoaded;
+		GoogleMobileAd.OnInterstitialOpened += OnInterstitialOpened;
 		GoogleMobileAd.OnInterstitialClosed += OnInterstitialClosed;
 		
 		if(!isInterstitialLoaded){
@@ -45,8 +45,8 @@ public class GoogleAds : MonoBehaviour {
 			return;
 		}
 		
-		GoogleMobileAd.OnInterstitialLoaded -= OnInterstisialsLoaded;
-		GoogleMobileAd.OnInterstitialOpened -= OnInterstisialsOpen;
+		GoogleMobileAd.OnInterstitialLoaded -= OnInterstitialLoaded;
+		GoogleMobileAd.OnInterstitialOpened -= OnInterstitialOpened;
 		GoogleMobileAd.OnInterstitialClosed -= OnInterstitialClosed;
 		GameController.OnGameHome -= OnGameHome;
 		GameController.OnGameContinue -= OnGameContinue;
@@ -57,11 +57,11 @@ public class GoogleAds : MonoBehaviour {
 		GameController.OnGameResult -= OnGameResult;
 	}
 	
-	private void OnInterstisialsLoaded () {
+	private void OnInterstitialLoaded () {
         isInterstitialLoaded = true;
     }
 	
-	private void OnInterstisialsOpen () {
+	private void OnInterstitialOpened () {
         isInterstitialLoaded = false;
     }
 	

@@ -142,27 +142,27 @@ public class HomePanel : MonoBehaviour {
         isTransition = true;
         EnableButtons(false);
 
-        RectTransform rect = logo.GetComponent<RectTransform>();
-        rect.anchoredPosition = new Vector2(0, 200);
-        LeanTween.move(rect, new Vector2(0, -200), 0.4f).setEase(LeanTweenType.easeOutQuad);
+        RectTransform logoRect = logo.GetComponent<RectTransform>();
+        logoRect.anchoredPosition = new Vector2(0, 200);
+        LeanTween.move(logoRect, new Vector2(0, -200), 0.4f).setEase(LeanTweenType.easeOutQuad);
 
-        RectTransform rect2 = startButton.GetComponent<RectTransform>();
-        rect2.localScale = new Vector3(0,0,0);
+        RectTransform startRect = startButton.GetComponent<RectTransform>();
+        startRect.localScale = new Vector3(0,0,0);
         Color color = startButton.image.color;
         color.a = 0;
         startButton.image.color = color;
         // OnTransInEnd is chained to the 0.6 s scale tween, the longest of the entry tweens, so
         // buttons re-enable only after the start button has fully appeared.
-        LeanTween.scale(rect2, new Vector3(1, 1, 1), 0.6f).setEase(LeanTweenType.easeOutElastic).setOnComplete(OnTransInEnd);
-        LeanTween.alpha(rect2, 1, 0.6f).setEase(LeanTweenType.easeOutElastic);
+        LeanTween.scale(startRect, new Vector3(1, 1, 1), 0.6f).setEase(LeanTweenType.easeOutElastic).setOnComplete(OnTransInEnd);
+        LeanTween.alpha(startRect, 1, 0.6f).setEase(LeanTweenType.easeOutElastic);
 
 
         buttonPanel.anchoredPosition = new Vector2(0, -200);
         LeanTween.move(buttonPanel, new Vector2(0, 120), 0.4f).setEase(LeanTweenType.easeOutQuad);
 
-        RectTransform rect3 = bestscoreText.GetComponent<RectTransform>();
-        rect3.anchoredPosition = new Vector2(0, -100);
-        LeanTween.move(rect3, new Vector2(0, 20), 0.2f).setEase(LeanTweenType.easeOutQuad);
+        RectTransform bestScoreRect = bestscoreText.GetComponent<RectTransform>();
+        bestScoreRect.anchoredPosition = new Vector2(0, -100);
+        LeanTween.move(bestScoreRect, new Vector2(0, 20), 0.2f).setEase(LeanTweenType.easeOutQuad);
     }
     void OnTransInEnd(){
         isTransition = false;
@@ -192,22 +192,22 @@ public class HomePanel : MonoBehaviour {
         isTransition = true;
         EnableButtons(false);
 
-        RectTransform rect = logo.GetComponent<RectTransform>();
-        rect.anchoredPosition = new Vector2(0, -200);
-        LeanTween.move(rect, new Vector2(0, 200), 0.4f).setEase(LeanTweenType.easeOutQuad);
+        RectTransform logoRect = logo.GetComponent<RectTransform>();
+        logoRect.anchoredPosition = new Vector2(0, -200);
+        LeanTween.move(logoRect, new Vector2(0, 200), 0.4f).setEase(LeanTweenType.easeOutQuad);
 
-        RectTransform rect2 = startButton.GetComponent<RectTransform>();
-        rect2.localScale = new Vector3(1, 1, 1);
-        LeanTween.scale(rect2, new Vector3(0, 0, 0), 0.4f).setEase(LeanTweenType.easeOutElastic).setOnComplete(completeAction);
-        LeanTween.alpha(rect2, 0, 0.4f).setEase(LeanTweenType.easeOutElastic);
+        RectTransform startRect = startButton.GetComponent<RectTransform>();
+        startRect.localScale = new Vector3(1, 1, 1);
+        LeanTween.scale(startRect, new Vector3(0, 0, 0), 0.4f).setEase(LeanTweenType.easeOutElastic).setOnComplete(completeAction);
+        LeanTween.alpha(startRect, 0, 0.4f).setEase(LeanTweenType.easeOutElastic);
 
 
         buttonPanel.anchoredPosition = new Vector2(0, 120);
         LeanTween.move(buttonPanel, new Vector2(0, -200), 0.4f).setEase(LeanTweenType.easeOutQuad).setOnComplete(completeAction);
 
-        RectTransform rect3 = bestscoreText.GetComponent<RectTransform>();
-        rect3.anchoredPosition = new Vector2(0, 20);
-        LeanTween.move(rect3, new Vector2(0, -100), 0.2f).setEase(LeanTweenType.easeOutQuad);
+        RectTransform bestScoreRect = bestscoreText.GetComponent<RectTransform>();
+        bestScoreRect.anchoredPosition = new Vector2(0, 20);
+        LeanTween.move(bestScoreRect, new Vector2(0, -100), 0.2f).setEase(LeanTweenType.easeOutQuad);
     }
     void OnTransOutEnd(){
         isTransition = false;

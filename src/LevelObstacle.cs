@@ -67,9 +67,9 @@ public class LevelObstacle : MonoBehaviour
         {
             child.gameObject.SetActive(false);
 
-            foreach (Transform child2 in child)
+            foreach (Transform grandchild in child)
             {
-                child2.gameObject.SetActive(true);
+                grandchild.gameObject.SetActive(true);
             }
         }
 

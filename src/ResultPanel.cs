@@ -225,17 +225,17 @@ public class ResultPanel : MonoBehaviour {
 
     void Share()
     {
-        string gglink = string.Empty;
+        string storeLink = string.Empty;
         if (Application.platform == RuntimePlatform.Android)
         {
-            gglink = "https://play.google.com/store/apps/details?id=com.example.game.cube";
+            storeLink = "https://play.google.com/store/apps/details?id=com.example.game.cube";
         }
         else if (Application.platform == RuntimePlatform.IPhonePlayer)
         {
-            gglink = "https://itunes.apple.com/app/id0000000000";
+            storeLink = "https://itunes.apple.com/app/id0000000000";
         }
 
-        string myMessage = Localization.Instance.GetText("share2") + " " + gglink;
+        string myMessage = Localization.Instance.GetText("share2") + " " + storeLink;
         UM_ShareUtility.ShareMedia(Localization.Instance.GetText("share"), myMessage);
     }
 
