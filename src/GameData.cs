@@ -145,7 +145,7 @@ public class GameData {
 		UM_NotificationController.Instance.CancelAllLocalNotifications();
 		int sec = 259200;
 		string notif = Localization.Instance.GetText("daily_bonus") + ": ???";
-		int day = UM_NotificationController.Instance.ScheduleLocalNotification("Follow the Line EX",notif,sec);
+		UM_NotificationController.Instance.ScheduleLocalNotification("Follow the Line EX",notif,sec);
 	}
 	
 	//rate app

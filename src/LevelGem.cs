@@ -30,8 +30,7 @@ public class LevelGem : MonoBehaviour
     /// </summary>
     private void Init()
     {
-        int count = transform.childCount;
-        rand = Random.Range(0, count);
+        rand = Random.Range(0, transform.childCount);
 
         foreach (Transform child in transform)
         {
